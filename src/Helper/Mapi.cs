@@ -47,7 +47,7 @@ namespace WELVILIA.Helper
         {
         }
 
-        public static void CreateProfile(string profilename,
+        public static bool CreateProfile(string profilename,
                                          string casserver, string homeserver,
                                          string rpchttpproxyservername, string RpcHttpsCertSubjName,
                                          string mailbox,
@@ -124,12 +124,13 @@ namespace WELVILIA.Helper
                 {
                     Mapi.SetDefaultProfile(profilename);
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 Logging.WriteException(ex);
-                // Errors reach the caller only through the error string. This method never throws
-                // for failures inside the try.
+                // Errors reach the caller through the result and the error string. This method
+                // never throws for failures inside the try.
                 error = ex.Message;
             }
             finally
@@ -150,6 +151,7 @@ namespace WELVILIA.Helper
 
                 wic.Undo();
             }
+            return false;
         }
 
         private static void SaveDomainsCredential(string[] domains, string username, string password, bool sessiononly)
