@@ -263,10 +263,10 @@ namespace WELVILIA
 				// logged.
 				Application.ThreadException += new ThreadExceptionEventHandler(OnApplicationThreadException);
 				
-				// OpenOrCreate does not truncate, so each run writes from the start of the
-				// existing log. FileShare.ReadWrite lets the log be read while the tool runs.
+				// Create truncates, so each run starts a fresh log. FileShare.ReadWrite lets the
+				// log be read while the tool runs.
 				Trace.Listeners.Add(new TextWriterTraceListener(
-					new FileStream(Assembly.GetExecutingAssembly().Location + ".log.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite)
+					new FileStream(Assembly.GetExecutingAssembly().Location + ".log.txt", FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite)
 				));
 				// Flush every write so the log stays complete if the process dies.
 				Trace.AutoFlush = true;

@@ -235,9 +235,8 @@ namespace WELVILIA.Helper
             string regclasspath = @"mailto\shell\open\command";
             string regmailclientpath = @"SOFTWARE\Clients\Mail";
             string outlookname = @"Microsoft Outlook";
-            // The doubled %% is written literally by String.Format, so the stored command contains
-            // "%%1".
-            string regvalueentry = "\"{0}\" -c IPM.Note /m \"%%1\"";
+            // Windows puts the address where the command holds %1.
+            string regvalueentry = "\"{0}\" -c IPM.Note /m \"%1\"";
             string sexeoutlook = Environment.GetOutlookExecutable();
 
             bool checkdefaultclient = false;

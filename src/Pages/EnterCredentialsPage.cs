@@ -34,6 +34,7 @@ namespace WELVILIA.Pages
 
 		private Regex regexEmail = new Regex(@"^[\w\._%+-]+@[\w.-]+\.[\w-]+$", RegexOptions.IgnoreCase);
 		private Button nextButton;
+		private bool supportRememberPassword;
 
 		public EnterCredentialsPage()
 		{
@@ -43,7 +44,7 @@ namespace WELVILIA.Pages
 			InitializeComponent();
 
 			// check OL version and Windows verion here, instead of change InitializeComponent();
-			bool supportRememberPassword = WELVILIA.Helper.Environment.GetOutlookVersion() > 5d && WELVILIA.Helper.Environment.IsSupportSaveCredential();
+			this.supportRememberPassword = WELVILIA.Helper.Environment.GetOutlookVersion() > 5d && WELVILIA.Helper.Environment.IsSupportSaveCredential();
 			this.linkLabelRememberPassword.Visible = supportRememberPassword;
 			this.checkBoxRememberPassword.Visible = supportRememberPassword;
 
@@ -83,10 +84,9 @@ namespace WELVILIA.Pages
 			this.labelPassword.Visible       = visible;
 			this.textBoxPassword.Visible     = visible;
 
-			// This shows the remember-password controls based on the Windows version alone,
-			// replacing what the constructor set whenever the page becomes visible.
-			this.linkLabelRememberPassword.Visible = visible && WELVILIA.Helper.Environment.GetWindowsVersion() > new Version(5, 0);
-			this.checkBoxRememberPassword.Visible = visible && WELVILIA.Helper.Environment.GetWindowsVersion() > new Version(5, 0);
+			// The remember-password controls keep the constructor's rule.
+			this.linkLabelRememberPassword.Visible = visible && this.supportRememberPassword;
+			this.checkBoxRememberPassword.Visible = visible && this.supportRememberPassword;
 
 			this.labelWait.Visible              = !visible;
 			this.pictureBoxProcessing.Visible   = !visible;
