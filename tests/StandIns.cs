@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using MapiAdminTest;
@@ -28,10 +29,14 @@ namespace OPH.Tests
             return Path.Combine(Stubs, "out", version, "OUTLOOK.EXE");
         }
 
-        /// <summary>Registers the Outlook stand-in of that version, or with null none, and empties the MAPI store.</summary>
+        /// <summary>
+        /// Registers the Outlook stand-in of that version, or with null none, and empties the MAPI store.
+        /// The stand-in runs in this process, which holds Mono's registry keys it has opened.
+        /// </summary>
         public static void Outlook(string version)
         {
-            Run("mono", "\"" + OutlookExe(version ?? "12.0") + "\" " + (version == null ? "/unregister" : "/register")).WaitForExit();
+            Assembly outlook = Assembly.LoadFile(OutlookExe(version ?? "12.0"));
+            outlook.EntryPoint.Invoke(null, new object[] { new[] { version == null ? "/unregister" : "/register" } });
             if (Directory.Exists(MapiStore))
                 Directory.Delete(MapiStore, true);
         }

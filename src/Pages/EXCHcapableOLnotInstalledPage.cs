@@ -35,7 +35,7 @@ namespace WELVILIA.Pages
 			// 
 			this.label1.Location = new System.Drawing.Point(10, 32);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(392, 120);
+			this.label1.Size = new System.Drawing.Size(392, 160);
 			this.label1.TabIndex = 1;
 			this.label1.Text = "No version of Outlook that can connect to our hosted Exchange service is installed on this computer.\r\n\r\nPlease select WEBMAIL to read your mail in your browser or CLOSE to leave.";
 			// 

@@ -41,7 +41,7 @@ namespace WELVILIA.Pages
 			// 
 			this.label1.Location = new System.Drawing.Point(10, 32);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(392, 200);
+			this.label1.Size = new System.Drawing.Size(392, 240);
 			this.label1.TabIndex = 1;
 			// 
 			// ErrorPage

@@ -44,7 +44,7 @@ namespace WELVILIA.Pages
 			// 
 			this.label1.Location = new System.Drawing.Point(10, 32);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(392, 140);
+			this.label1.Size = new System.Drawing.Size(392, 200);
 			this.label1.TabIndex = 1;
 			this.label1.Text = "A connection over HTTPS to our hosted Exchange service needs Windows XP and Outlook 2003 or later.\r\n\r\nPlease select WEBMAIL to read your mail in your browser or CLOSE to leave. Where NEXT is offered, it creates a profile that connects directly, without HTTPS.";
 			// 

@@ -46,14 +46,14 @@ namespace WELVILIA.Pages
 			// 
 			this.label1.Location = new System.Drawing.Point(10, 32);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(392, 120);
+			this.label1.Size = new System.Drawing.Size(392, 160);
 			this.label1.TabIndex = 1;
 			this.label1.Text = "Outlook 2003 needs the RPC over HTTP hotfix to connect to our hosted Exchange service.\r\n\r\nPlease select HOTFIX to get it, and NEXT once it is installed, or CLOSE to leave.";
 			// 
 			// labelNotInstalled
 			// 
 			this.labelNotInstalled.ForeColor = System.Drawing.Color.Red;
-			this.labelNotInstalled.Location = new System.Drawing.Point(10, 160);
+			this.labelNotInstalled.Location = new System.Drawing.Point(10, 200);
 			this.labelNotInstalled.Name = "labelNotInstalled";
 			this.labelNotInstalled.Size = new System.Drawing.Size(392, 40);
 			this.labelNotInstalled.TabIndex = 2;

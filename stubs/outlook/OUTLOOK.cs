@@ -5,7 +5,8 @@
 //                             a mail client has: SOFTWARE\Clients\Mail, mailto\shell\open\command (naming
 //                             another client where they are new) and the HKCU MAPI Profiles key.
 //   OUTLOOK.EXE /unregister   removes the Outlook.Application keys.
-//   OUTLOOK.EXE               runs until killed, as an open mail client (process name OUTLOOK).
+//   OUTLOOK.EXE               runs until killed, as an open mail client; started with out/OUTLOOK, a copy of
+//                             the Mono runtime, its process is named OUTLOOK as Outlook's is on Windows.
 using System;
 using System.Reflection;
 using System.Threading;
