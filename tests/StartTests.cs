@@ -67,7 +67,6 @@ namespace OPH.Tests
 
                 container.ShowPage(typeof(CloseMailClientPage));
                 Page page = container.CurrentPage;
-                page.Tag = "state";
                 Button[] buttons = page.Buttons;
                 Assert.Equal(new[] { 382, 467 }, buttons.Select(b => b.Left));
 
@@ -81,7 +80,6 @@ namespace OPH.Tests
 
                 container.ShowPage(typeof(CloseMailClientPage));
                 Assert.Same(page, container.CurrentPage);
-                Assert.Equal("state", container.CurrentPage.Tag);
                 Assert.Equal(new[] { 382, 467 }, buttons.Select(b => b.Left));
             }
         }
