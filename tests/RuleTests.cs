@@ -24,7 +24,7 @@ namespace OPH.Tests
             {
                 TextBox email = wizard.Control<TextBox>("textBoxEmail");
                 TextBox password = wizard.Control<TextBox>("textBoxPassword");
-                ErrorProvider errors = WizardPathTests.Private<ErrorProvider>(wizard.Page, "errorProvider");
+                ErrorProvider errors = wizard.Errors;
 
                 foreach (string wrong in new[] { "jdoe", "jdoe@example", "j doe@example.com", "@example.com" })
                 {

@@ -138,6 +138,12 @@ namespace OPH.Tests
             return (T)Page.Controls[name];
         }
 
+        /// <summary>The error icons of the current page, which keeps them in its field errorProvider.</summary>
+        public ErrorProvider Errors
+        {
+            get { return (ErrorProvider)Page.GetType().GetField("errorProvider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Page); }
+        }
+
         /// <summary>Fills in the credentials page and selects NEXT, which returns once the check is done.</summary>
         public void SignIn(string email, string password, bool remember)
         {

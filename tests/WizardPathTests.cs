@@ -169,7 +169,7 @@ namespace OPH.Tests
                 wizard.Click("NEW NAME");
                 Assert.IsType<EnterProfileNamePage>(wizard.Page);
                 TextBox name = wizard.Control<TextBox>("textBoxProfileName");
-                ErrorProvider errors = Private<ErrorProvider>(wizard.Page, "errorProvider");
+                ErrorProvider errors = wizard.Errors;
 
                 name.Text = " ";
                 wizard.Click("PROCEED");
@@ -204,11 +204,6 @@ namespace OPH.Tests
                 Assert.IsType<SuccessPage>(wizard.Page);
                 Assert.Contains("EnableCachedExchangeMode=0\n", StandIns.Store("profiles", ProfileName));
             }
-        }
-
-        internal static T Private<T>(object owner, string field)
-        {
-            return (T)owner.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
     }
 }
