@@ -381,6 +381,7 @@ namespace WELVILIA
 				Logging.WriteLine("OPH close.");
 				this.Close();
 			}
+			popup.Dispose();
 		}
 	}
 }

@@ -5,8 +5,8 @@
  *   profiles/NAME         one file a profile, holding what CreateMapiProfile was given
  *   credentials/TARGET    one file a saved domain credential
  *   logonprompt           the defaults of the logon prompt
- * Mono passes the LPTStr strings as UTF-8 and each bool as a 4-byte int. Each call returns an
- * HRESULT: 0 on success, E_FAIL when the store cannot be written.
+ * Mono passes the LPTStr strings as UTF-8 and each bool as a 4-byte int. Each call but
+ * UninitializeMapi returns an HRESULT: 0 on success, E_FAIL when the store cannot be written.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -53,6 +53,11 @@ int InitializeMapi(void)
 
 	store_path(path, sizeof path, NULL, "");
 	return mkdir(path, 0700) == 0 || access(path, W_OK) == 0 ? S_OK : E_FAIL;
+}
+
+/* The store keeps nothing open between calls, so there is nothing to release. */
+void UninitializeMapi(void)
+{
 }
 
 int MapiProfileExists(const char *profileName)

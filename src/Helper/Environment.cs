@@ -66,6 +66,7 @@ namespace WELVILIA.Helper
                         // to File.Exists unchanged.
                         outlookExecutable = serverkey.GetValue("") as string;		// value is a reference to the outlook.exe location
                         Logging.WriteLine("Outlook executable: " + outlookExecutable);
+                        serverkey.Close();
                     }
                     else
                     {

@@ -137,6 +137,8 @@ namespace WELVILIA.Helper
             {
                 try
                 {
+                    Mapi.UninitializeMapi();
+
                     // Credentials that were not to be remembered are deleted even if creation
                     // failed. A failed delete is logged and does not skip Undo.
                     if (supportsavecredential && !rememberpassword)

@@ -31,9 +31,10 @@ namespace WELVILIA.Pages
 			AddButton("CANCEL", new EventHandler(OnGoBackClick));
 			this.DefaultButton = AddButton("PROCEED", new EventHandler(OnGoClick));
 
-			// Setting Text raises TextChanged when the value differs, so the note and error show
-			// at once for the stored name.
+			// Setting Text raises TextChanged only when the value differs, so the check also runs
+			// here: the note and error show at once for the stored name, even an empty one.
 			textBoxProfileName.Text = BusinessLogic.ProfileName;
+			CheckProfileName();
 			linkLabelCachedMode.Visible = BusinessLogic.CacheModeAvailable;
 			labelBoxCachedExchangeMode3.Visible = BusinessLogic.CacheModeAvailable;
 			checkBoxCachedExchangeMode.Visible = BusinessLogic.CacheModeAvailable;
@@ -51,7 +52,7 @@ namespace WELVILIA.Pages
 			// reason.
 			if (CheckProfileName())
 			{
-				BusinessLogic.ProfileName = textBoxProfileName.Text;
+				BusinessLogic.ProfileName = textBoxProfileName.Text.Trim();
 				BusinessLogic.FromCheckProfileExist(PageContainer);
 			}
 		}
