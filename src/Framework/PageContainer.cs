@@ -133,7 +133,7 @@ namespace WELVILIA.Framework
 				{
 					// The handler is removed before the panel is cleared, so hidden pages' buttons
 					// no longer rearrange the panel.
-					if (control as System.Windows.Forms.Button != null)
+					if (control is Button)
 						control.VisibleChanged -= new EventHandler(this.OnButtonVisibleChanged);
 				}
 

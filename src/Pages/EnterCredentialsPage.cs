@@ -44,7 +44,7 @@ namespace WELVILIA.Pages
 			InitializeComponent();
 
 			// check OL version and Windows verion here, instead of change InitializeComponent();
-			this.supportRememberPassword = WELVILIA.Helper.Environment.GetOutlookVersion() > 5d && WELVILIA.Helper.Environment.IsSupportSaveCredential();
+			this.supportRememberPassword = WELVILIA.Helper.Environment.GetOutlookVersion() > 5 && WELVILIA.Helper.Environment.IsSupportSaveCredential();
 			this.linkLabelRememberPassword.Visible = supportRememberPassword;
 			this.checkBoxRememberPassword.Visible = supportRememberPassword;
 
