@@ -124,9 +124,7 @@ namespace WELVILIA.Helper
 
         public static Version GetWindowsVersion()
         {
-            OperatingSystem os = System.Environment.OSVersion;
-            Version version = os.Version;
-            return version;
+            return System.Environment.OSVersion.Version;
         }
 
         public static string GetServicePack()

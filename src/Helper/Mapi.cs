@@ -59,10 +59,9 @@ namespace WELVILIA.Helper
                                          bool enablerpchttp,
                                          ref string error)
         {
-            WindowsIdentity current = WindowsIdentity.GetCurrent();
             // The wic.Undo in finally always ends this impersonation, even when profile creation
             // throws.
-            WindowsImpersonationContext wic = current.Impersonate();
+            WindowsImpersonationContext wic = WindowsIdentity.GetCurrent().Impersonate();
 
             // The first label of homeserver is replaced with a wildcard, so "mx1.corp.local"
             // becomes "*.corp.local".
