@@ -65,11 +65,11 @@ namespace WELVILIA.Helper
 
             // The first label of homeserver is replaced with a wildcard, so "mx1.corp.local"
             // becomes "*.corp.local".
-            string rgx_str = System.Text.RegularExpressions.Regex.Replace(homeserver, "^.*?\\.", "*.");
+            string wildcarddomain = System.Text.RegularExpressions.Regex.Replace(homeserver, "^.*?\\.", "*.");
 
             // Credentials are saved for the wildcard domain, the proxy, the CAS server, the home
             // server and the certificate subject. Duplicates are skipped later.
-            string[] domains = new string[] { rgx_str, rpchttpproxyservername, casserver, homeserver, RpcHttpsCertSubjName };
+            string[] domains = new string[] { wildcarddomain, rpchttpproxyservername, casserver, homeserver, RpcHttpsCertSubjName };
 
             try
             {

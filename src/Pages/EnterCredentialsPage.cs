@@ -27,8 +27,8 @@ namespace WELVILIA.Pages
 		private Button closeButton;
 		private Label labelGuide;
 		private Label labelWelcome;
-		private Label labelRememberPassword11;
-		private Label labelRememberPassword31;
+		private Label labelRememberPasswordEnable;
+		private Label labelRememberPasswordQuestion;
 		private LinkLabel linkLabelEmail;
 		private LinkLabel linkLabelRememberPassword;
 
@@ -252,12 +252,12 @@ namespace WELVILIA.Pages
 			this.pictureBoxProcessing = new System.Windows.Forms.PictureBox();
 			this.toolTip = new System.Windows.Forms.ToolTip(this.components);
 
-			this.labelRememberPassword11 = new System.Windows.Forms.Label();
+			this.labelRememberPasswordEnable = new System.Windows.Forms.Label();
 			this.textBoxPassword = new System.Windows.Forms.TextBox();
 			this.labelPassword = new System.Windows.Forms.Label();
 			this.checkBoxRememberPassword = new System.Windows.Forms.CheckBox();
 			this.textBoxEmail = new System.Windows.Forms.TextBox();
-			this.labelRememberPassword31 = new System.Windows.Forms.Label();
+			this.labelRememberPasswordQuestion = new System.Windows.Forms.Label();
 			this.labelGuide = new System.Windows.Forms.Label();
 			this.labelWelcome = new System.Windows.Forms.Label();
 			this.linkLabelEmail = new System.Windows.Forms.LinkLabel();
@@ -303,16 +303,16 @@ namespace WELVILIA.Pages
 			this.toolTip.AutomaticDelay = 0;
 			this.toolTip.ShowAlways = true;
 			// 
-			// labelRememberPassword11
+			// labelRememberPasswordEnable
 			// 
-			this.labelRememberPassword11.AutoSize = true;
-			this.labelRememberPassword11.Location = new System.Drawing.Point(26, 285);
-			this.labelRememberPassword11.Name = "labelRememberPassword11";
-			this.labelRememberPassword11.Size = new System.Drawing.Size(41, 18);
-			this.labelRememberPassword11.TabIndex = 128;
-			this.labelRememberPassword11.Text = "Enable";
-			this.labelRememberPassword11.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			this.labelRememberPassword11.Visible = false;
+			this.labelRememberPasswordEnable.AutoSize = true;
+			this.labelRememberPasswordEnable.Location = new System.Drawing.Point(26, 285);
+			this.labelRememberPasswordEnable.Name = "labelRememberPasswordEnable";
+			this.labelRememberPasswordEnable.Size = new System.Drawing.Size(41, 18);
+			this.labelRememberPasswordEnable.TabIndex = 128;
+			this.labelRememberPasswordEnable.Text = "Enable";
+			this.labelRememberPasswordEnable.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.labelRememberPasswordEnable.Visible = false;
 			// 
 			// textBoxPassword
 			// 
@@ -353,15 +353,15 @@ namespace WELVILIA.Pages
 			this.textBoxEmail.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnEmailKeyDown);
 			this.textBoxEmail.TextChanged += new System.EventHandler(this.OnTextChanged);
 			// 
-			// labelRememberPassword31
+			// labelRememberPasswordQuestion
 			// 
-			this.labelRememberPassword31.AutoSize = true;
-			this.labelRememberPassword31.Location = new System.Drawing.Point(78, 284);
-			this.labelRememberPassword31.Name = "labelRememberPassword31";
-			this.labelRememberPassword31.Size = new System.Drawing.Size(10, 18);
-			this.labelRememberPassword31.TabIndex = 135;
-			this.labelRememberPassword31.Text = "?";
-			this.labelRememberPassword31.Visible = false;
+			this.labelRememberPasswordQuestion.AutoSize = true;
+			this.labelRememberPasswordQuestion.Location = new System.Drawing.Point(78, 284);
+			this.labelRememberPasswordQuestion.Name = "labelRememberPasswordQuestion";
+			this.labelRememberPasswordQuestion.Size = new System.Drawing.Size(10, 18);
+			this.labelRememberPasswordQuestion.TabIndex = 135;
+			this.labelRememberPasswordQuestion.Text = "?";
+			this.labelRememberPasswordQuestion.Visible = false;
 			// 
 			// labelGuide
 			// 
@@ -415,8 +415,8 @@ namespace WELVILIA.Pages
 			// 
 			this.Controls.Add(this.labelGuide);
 			this.Controls.Add(this.labelWelcome);
-			this.Controls.Add(this.labelRememberPassword31);
-			this.Controls.Add(this.labelRememberPassword11);
+			this.Controls.Add(this.labelRememberPasswordQuestion);
+			this.Controls.Add(this.labelRememberPasswordEnable);
 			this.Controls.Add(this.textBoxPassword);
 			this.Controls.Add(this.labelPassword);
 			this.Controls.Add(this.checkBoxRememberPassword);

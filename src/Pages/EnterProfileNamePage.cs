@@ -13,7 +13,7 @@ namespace WELVILIA.Pages
 		private ErrorProvider errorProvider;
 		private CheckBox checkBoxCachedExchangeMode;
 		private ToolTip toolTip;
-		private Label labelBoxCachedExchangeMode3;
+		private Label labelCachedExchangeModeQuestion;
 		private Label labelNoteNote;
 		private LinkLabel linkLabelProfileName;
 		private LinkLabel linkLabelCachedMode;
@@ -36,7 +36,7 @@ namespace WELVILIA.Pages
 			textBoxProfileName.Text = BusinessLogic.ProfileName;
 			CheckProfileName();
 			linkLabelCachedMode.Visible = BusinessLogic.CacheModeAvailable;
-			labelBoxCachedExchangeMode3.Visible = BusinessLogic.CacheModeAvailable;
+			labelCachedExchangeModeQuestion.Visible = BusinessLogic.CacheModeAvailable;
 			checkBoxCachedExchangeMode.Visible = BusinessLogic.CacheModeAvailable;
 			checkBoxCachedExchangeMode.Checked = BusinessLogic.EnableCachedMode;
 		}
@@ -133,7 +133,7 @@ namespace WELVILIA.Pages
 			this.errorProvider = new System.Windows.Forms.ErrorProvider();
 			this.checkBoxCachedExchangeMode = new System.Windows.Forms.CheckBox();
 			this.toolTip = new System.Windows.Forms.ToolTip(this.components);
-			this.labelBoxCachedExchangeMode3 = new System.Windows.Forms.Label();
+			this.labelCachedExchangeModeQuestion = new System.Windows.Forms.Label();
 			this.labelNoteNote = new System.Windows.Forms.Label();
 			this.linkLabelProfileName = new System.Windows.Forms.LinkLabel();
 			this.linkLabelCachedMode = new System.Windows.Forms.LinkLabel();
@@ -191,15 +191,15 @@ namespace WELVILIA.Pages
 			this.toolTip.AutomaticDelay = 0;
 			this.toolTip.ShowAlways = true;
 			// 
-			// labelBoxCachedExchangeMode3
+			// labelCachedExchangeModeQuestion
 			// 
-			this.labelBoxCachedExchangeMode3.AutoSize = true;
-			this.labelBoxCachedExchangeMode3.Location = new System.Drawing.Point(349, 136);
-			this.labelBoxCachedExchangeMode3.Name = "labelBoxCachedExchangeMode3";
-			this.labelBoxCachedExchangeMode3.Size = new System.Drawing.Size(10, 18);
-			this.labelBoxCachedExchangeMode3.TabIndex = 128;
-			this.labelBoxCachedExchangeMode3.Text = "?";
-			this.labelBoxCachedExchangeMode3.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			this.labelCachedExchangeModeQuestion.AutoSize = true;
+			this.labelCachedExchangeModeQuestion.Location = new System.Drawing.Point(349, 136);
+			this.labelCachedExchangeModeQuestion.Name = "labelCachedExchangeModeQuestion";
+			this.labelCachedExchangeModeQuestion.Size = new System.Drawing.Size(10, 18);
+			this.labelCachedExchangeModeQuestion.TabIndex = 128;
+			this.labelCachedExchangeModeQuestion.Text = "?";
+			this.labelCachedExchangeModeQuestion.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
 			// labelNoteNote
 			// 
@@ -240,7 +240,7 @@ namespace WELVILIA.Pages
 			// EnterProfileNamePage
 			// 
 			this.Controls.Add(this.labelNoteNote);
-			this.Controls.Add(this.labelBoxCachedExchangeMode3);
+			this.Controls.Add(this.labelCachedExchangeModeQuestion);
 			this.Controls.Add(this.labelNote);
 			this.Controls.Add(this.label2);
 			this.Controls.Add(this.textBoxProfileName);
